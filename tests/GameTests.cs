@@ -21,7 +21,7 @@ public class GameTests
     private readonly StringWriter _Output = new StringWriter();
 
     /// <summary>
-    /// A fresh run: its own PlayerPrefs file, the statics as a new process has them, no key held.
+    /// A fresh run: its own PlayerPrefs file, the statics as at a start, no key held.
     /// </summary>
     public GameTests()
     {
@@ -57,7 +57,7 @@ public class GameTests
 
     private static string Text(string name) => Find(name).GetComponent<TMP_Text>().text;
 
-    private static Vector3 Player => Engine.Objects.First(obj => obj.tag == "Player").transform.position;
+    private static Vector3 Player => WaitFor("Player").transform.position;
 
     private static void Expect(bool shown, string names)
     {
@@ -102,26 +102,16 @@ public class GameTests
         Assert.Equal("HiScore: 7", Text("HiScoreTextGameObject"));
     }
 
-    [Fact]
-    public void InstructionsAndBack()
+    [Theory]
+    [InlineData("Instructions", "InstructionsText BackButton")]
+    [InlineData("Credits", "CreditsText1 CreditsText2 CreditsText3 CreditsText4 CreditsText5 CreditsText6 BackButton")]
+    public void AMenuPageAndBack(string page, string shown)
     {
-        Run("click Instructions");
-        Expect(true, "InstructionsText BackButton");
+        Run("click " + page);
+        Expect(true, shown);
         Expect(false, Menu);
         Run("click Back");
-        Expect(false, "InstructionsText BackButton");
-        Expect(true, Menu);
-    }
-
-    [Fact]
-    public void CreditsAndBack()
-    {
-        const string credits = "CreditsText1 CreditsText2 CreditsText3 CreditsText4 CreditsText5 CreditsText6 BackButton";
-        Run("click Credits");
-        Expect(true, credits);
-        Expect(false, Menu);
-        Run("click Back");
-        Expect(false, credits);
+        Expect(false, shown);
         Expect(true, Menu);
     }
 
@@ -199,7 +189,7 @@ public class GameTests
         Run("up W", "down D", "wait 1", "up D", "down W", "wait 3");
         Assert.Equal(95f, Player.z);
         Run("down Space", "stay Player Ground");
-        Animator animator = Engine.Objects.First(obj => obj.tag == "Player").GetComponent<Animator>();
+        Animator animator = WaitFor("Player").GetComponent<Animator>();
         Assert.Equal(8f, animator.GetComponent<Rigidbody>().velocity.y);
         Assert.Contains("StartJump", animator.Triggers);
         Run("touch Player Ground");
@@ -284,7 +274,7 @@ public class GameTests
         foreach ((GameObject spike, Vector3 at) in Spawned(40f).Where(spawn => spawn.Obj.tag == "Spike"))
         {
             float speed = spike.GetComponent<MoveSpikeVER>()._SpikeSpeed;
-            // Roll 1 starts at the near edge going back; 0 at the far edge going forward; 2 there too, keeping the last speed.
+            // Roll 1: z 98 going back; roll 0: z -98 going forward; roll 2: z -98 at the last speed.
             Assert.True(at.z == 98f ? speed == -32.1f : at.z == -98f && (speed == 32.1f || speed == previous));
             rolledZeroAfterOne |= speed == 32.1f && previous == -32.1f;
             previous = speed;
