@@ -37,7 +37,7 @@ public static class Engine
     }
 
     private static readonly List<Timer> _Timers = new List<Timer>();
-    private static readonly Dictionary<(Type, string), MethodInfo> _Methods = new Dictionary<(Type, string), MethodInfo>();
+    private static readonly Dictionary<(Type, string), (MethodInfo, bool)> _Methods = new Dictionary<(Type, string), (MethodInfo, bool)>();
     private static double _Now;
 
     // Method(s):
@@ -108,17 +108,18 @@ public static class Engine
         {
             return null;
         }
-        if (!_Methods.TryGetValue((script.GetType(), name), out MethodInfo method))
+        if (!_Methods.TryGetValue((script.GetType(), name), out (MethodInfo Method, bool TakesValue) found))
         {
+            MethodInfo method = null;
             for (Type type = script.GetType(); method == null && type != typeof(MonoBehaviour); type = type.BaseType)
             {
                 method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).FirstOrDefault(m => m.Name == name);
             }
-            _Methods[(script.GetType(), name)] = method;
+            _Methods[(script.GetType(), name)] = found = (method, method?.GetParameters().Length > 0);
         }
         try
         {
-            return method?.Invoke(script, method.GetParameters().Length == 0 ? null : new[] { value });
+            return found.Method?.Invoke(script, found.TakesValue ? new[] { value } : null);
         }
         catch (TargetInvocationException e)
         {
