@@ -189,7 +189,8 @@ public class GameManager : MonoBehaviour
             Invoke(nameof(DisplayScoreBars), 0.1f);
         }
 
-        if(Input.GetKeyDown(KeyCode.Escape))
+        // Only a running game pauses; the menu and game-over scenes have no pause screen.
+        if(_GameStarted == true && Input.GetKeyDown(KeyCode.Escape))
         {
             PauseContents();
         }
@@ -207,7 +208,7 @@ public class GameManager : MonoBehaviour
     private void Spawn()
     {
         // Chooses spike direction: 1 spawns at z = 98 moving with negative speed, 0 or 2 spawn at
-        // z = -98.
+        // z = -98 moving with positive speed.
         int MinIntRange1 = Random.Range(_MinIntRange1, _MaxIntRange1);
         int MinIntRange2 = Random.Range(_MinIntRange2, _MaxIntRange2);
 
@@ -220,16 +221,14 @@ public class GameManager : MonoBehaviour
         {
             if(MinIntRange1 == 1)
             {
-                // Changes the prefab itself, so every later spike spawned from it also gets this
-                // speed.
+                // Changes the prefab itself, so the spike spawned from it below gets this speed.
                 SpikeVer.GetComponent<ValueVariables2>()._SpikeSpeed = -_SpikeSpeedVariable; 
             }
-            else if(MinIntRange1 == 0)
+            else
             {
                 SpikeVer.GetComponent<ValueVariables2>()._SpikeSpeed = _SpikeSpeedVariable;
             }
 
-            // When the roll is 2 the speed is left as set by an earlier spawn.
             if(MinIntRange1 != 1)
             {
                 Instantiate(SpikeVer, _SpawnPos2, Quaternion.identity);

@@ -229,6 +229,8 @@ public class GameTests
     [Fact]
     public void PauseFreezesThePlaySceneAndResumeOrTitleScreenGoOn()
     {
+        Run("down Escape", "wait 0.02", "up Escape");
+        Assert.Equal(1f, Time.timeScale);
         Run("click SpawnTwilightSparkle", "down Escape", "wait 0.02", "up Escape");
         Assert.Equal(0f, Time.timeScale);
         Expect(true, PauseScreen);
@@ -274,8 +276,8 @@ public class GameTests
         foreach ((GameObject spike, Vector3 at) in Spawned(40f).Where(spawn => spawn.Obj.tag == "Spike"))
         {
             float speed = spike.GetComponent<MoveSpikeVER>()._SpikeSpeed;
-            // Roll 1: z 98 going back; roll 0: z -98 going forward; roll 2: z -98 at the last speed.
-            Assert.True(at.z == 98f ? speed == -32.1f : at.z == -98f && (speed == 32.1f || speed == previous));
+            // Roll 1: z 98 going back; rolls 0 and 2: z -98 going forward, whatever came before.
+            Assert.True(at.z == 98f ? speed == -32.1f : at.z == -98f && speed == 32.1f);
             rolledZeroAfterOne |= speed == 32.1f && previous == -32.1f;
             previous = speed;
         }
