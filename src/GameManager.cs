@@ -209,17 +209,17 @@ public class GameManager : MonoBehaviour
     {
         // Chooses spike direction: 1 spawns at z = 98 moving with negative speed, 0 or 2 spawn at
         // z = -98 moving with positive speed.
-        int MinIntRange1 = Random.Range(_MinIntRange1, _MaxIntRange1);
-        int MinIntRange2 = Random.Range(_MinIntRange2, _MaxIntRange2);
+        int DirectionRoll = Random.Range(_MinIntRange1, _MaxIntRange1);
+        int SpawnRoll = Random.Range(_MinIntRange2, _MaxIntRange2);
 
         _SpawnPos1 = new Vector3(Random.Range(_XSpawnPos2, _XSpawnPos1), _YSpawnPos, _ZSpawnPos1);
         _SpawnPos2 = new Vector3(Random.Range(_XSpawnPos2, _XSpawnPos1), _YSpawnPos, _ZSpawnPos2);
         // Random.Range with floats accepts min above max, so 98 to -98 still spans the arena.
         _SpawnPos3 = new Vector3(Random.Range(_XSpawnPos2, _XSpawnPos1), _YSpawnPos2, Random.Range(_ZSpawnPos1, _ZSpawnPos2));
 
-        if (MinIntRange2 <= 6)
+        if (SpawnRoll <= 6)
         {
-            if(MinIntRange1 == 1)
+            if(DirectionRoll == 1)
             {
                 // Changes the prefab itself, so the spike spawned from it below gets this speed.
                 SpikeVer.GetComponent<ValueVariables2>()._SpikeSpeed = -_SpikeSpeedVariable; 
@@ -229,7 +229,7 @@ public class GameManager : MonoBehaviour
                 SpikeVer.GetComponent<ValueVariables2>()._SpikeSpeed = _SpikeSpeedVariable;
             }
 
-            if(MinIntRange1 != 1)
+            if(DirectionRoll != 1)
             {
                 Instantiate(SpikeVer, _SpawnPos2, Quaternion.identity);
             }
@@ -238,7 +238,7 @@ public class GameManager : MonoBehaviour
                 Instantiate(SpikeVer, _SpawnPos1, Quaternion.identity);
             }
         }
-        else if(MinIntRange2 > 6)
+        else if(SpawnRoll > 6)
         {
             Instantiate(Coin, _SpawnPos3, Quaternion.Euler(0f, 0f, _ZCoinRotation));
         }
