@@ -223,19 +223,12 @@ public class GameManager : MonoBehaviour
             {
                 // Changes the prefab itself, so the spike spawned from it below gets this speed.
                 SpikeVer.GetComponent<ValueVariables2>()._SpikeSpeed = -_SpikeSpeedVariable; 
+                Instantiate(SpikeVer, _SpawnPos1, Quaternion.identity);
             }
             else
             {
                 SpikeVer.GetComponent<ValueVariables2>()._SpikeSpeed = _SpikeSpeedVariable;
-            }
-
-            if(DirectionRoll != 1)
-            {
                 Instantiate(SpikeVer, _SpawnPos2, Quaternion.identity);
-            }
-            else
-            {
-                Instantiate(SpikeVer, _SpawnPos1, Quaternion.identity);
             }
         }
         else if(SpawnRoll > 6)
