@@ -272,16 +272,16 @@ public class GameTests
     {
         Run("click SpawnTwilightSparkle");
         float previous = 32.1f;
-        bool rolledZeroAfterOne = false;
+        bool forwardAfterBack = false;
         foreach ((GameObject spike, Vector3 at) in Spawned(40f).Where(spawn => spawn.Obj.tag == "Spike"))
         {
             float speed = spike.GetComponent<MoveSpikeVER>()._SpikeSpeed;
             // Roll 1: z 98 going back; rolls 0 and 2: z -98 going forward, whatever came before.
             Assert.True(at.z == 98f ? speed == -32.1f : at.z == -98f && speed == 32.1f);
-            rolledZeroAfterOne |= speed == 32.1f && previous == -32.1f;
+            forwardAfterBack |= speed == 32.1f && previous == -32.1f;
             previous = speed;
         }
-        Assert.True(rolledZeroAfterOne);
+        Assert.True(forwardAfterBack);
     }
 
     [Fact]
